@@ -198,6 +198,8 @@ namespace TaltaDex.ComputerIdTool
                 // Clipboard access needs an STA thread, which Main provides, and may throw when
                 // another process holds the clipboard.
                 Clipboard.SetText(_id);
+                // A success puts back the green that an earlier failed copy may have turned red.
+                _copied.ForeColor = Color.FromArgb(27, 122, 58);
                 _copied.Text = "Copied to clipboard";
                 _copy.Text = "Copied";
                 // Puts the button text back after 1.6 s; each click starts its own timer, and each
@@ -210,8 +212,7 @@ namespace TaltaDex.ComputerIdTool
             }
             catch
             {
-                // The error colour is never reset, so a later successful copy shows its message in
-                // red as well.
+                // The error colour lasts until the next successful copy sets the green back.
                 _copied.ForeColor = Color.Firebrick;
                 _copied.Text = "Could not copy — select the ID instead";
             }
